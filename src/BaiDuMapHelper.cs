@@ -1,9 +1,5 @@
-using RealEstate.Web;
-using RealEstate.Core;
 using System.Data;
 using System.Data.SqlClient;
-using RealEstate.FrameWork;
-using RealEstate.Web.Cache;
 using Newtonsoft.Json;
 namespace GARNETO.Common
 {

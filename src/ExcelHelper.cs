@@ -476,7 +476,7 @@ namespace GARNETO.Common
             }
             catch (Exception ex)
             {
-                ErrorLogHelper.Write(ex);
+                LogUtil.WriteLog(ex);
                 return -1;
             }
         }
@@ -744,7 +744,7 @@ namespace GARNETO.Common
             }
             catch (Exception ex)
             {
-                ErrorLogHelper.Write(ex);
+                LogUtil.WriteLog(ex);
                 return -1;
             }
         }
@@ -1001,7 +1001,7 @@ namespace GARNETO.Common
             }
             catch (Exception ex)
             {
-                ErrorLogHelper.Write(ex);
+                LogUtil.WriteLog(ex);
                 return -1;
             }
         }
@@ -1273,7 +1273,7 @@ namespace GARNETO.Common
             }
             catch (Exception ex)
             {
-                ErrorLogHelper.Write(ex);
+                LogUtil.WriteLog(ex);
                 return -1;
             }
         }
@@ -1619,7 +1619,7 @@ namespace GARNETO.Common
             }
             catch (Exception ex)
             {
-                ErrorLogHelper.Write(ex);
+                LogUtil.WriteLog(ex);
                 return -1;
             }
         }
@@ -1766,7 +1766,7 @@ namespace GARNETO.Common
                         }
                         catch (Exception ex)
                         {
-                            ErrorLogHelper.Write(ex);
+                            LogUtil.WriteLog(ex);
                         }
                     }
                     ++count;

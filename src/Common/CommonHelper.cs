@@ -5,7 +5,6 @@ using SuperMap.RealEstate;
 using SuperMap.RealEstate.CoreFrameWork;
 using SuperMap.RealEstate.CoreFrameWork.Dictionary.Business;
 using SuperMap.RealEstate.CoreFrameWork.Dictionary.Interface;
-using SuperMap.RealEstate.CoreFrameWork.Dictionary.References;
 using SuperMap.RealEstate.Enums;
 using SuperMap.RealEstate.ServiceModel;
 using SuperMap.RealEstate.Utility;
@@ -367,7 +366,7 @@ namespace GARNETO.Common.Common
             }
             catch (Exception ex)
             {
-                ErrorLogHelper.Write(ex, "Post请求", "Post请求：" + postDataStr + "，" + RequestUrl);
+                LogUtil.WriteLog(ex, "Post请求：" + postDataStr + "，" + RequestUrl);
                 return ex.ToString();
             }
         }
