@@ -89,8 +89,7 @@ namespace GARNETO.Common
                 return (int)me > 0 ? true : false;
             }
             bool result;
-            bool.TryParse(me.ToString(), out result);
-            return result;
+            return bool.TryParse(me.ToString(), out result) ? result : defaultValue;
         }
         /// <summary>
         /// 转换short

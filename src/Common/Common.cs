@@ -258,7 +258,7 @@ namespace GARNETO.Common.Common
         public static int ValueIndexOf(string originValue, char searchValue, int startIndex = 0, uint searchTime = 1)
         {
             int index = -1;
-            if (originValue.Substring(startIndex).IndexOf(searchValue) > 0)
+            if (originValue.Substring(startIndex).IndexOf(searchValue) >= 0)
             {
                 string[] parts = originValue.Substring(startIndex).Split(searchValue);
                 for (int i = 0; i < parts.Length && i < searchTime; i++)
@@ -280,12 +280,12 @@ namespace GARNETO.Common.Common
         public static int ValueIndexOf(string originValue, string searchValue, int startIndex = 0, uint searchTime = 1)
         {
             int index = -1;
-            if (originValue.Substring(startIndex).IndexOf(searchValue) > 0)
+            if (originValue.Substring(startIndex).IndexOf(searchValue) >= 0)
             {
                 string[] parts = RealEstate_Extend.Split(originValue.Substring(startIndex), searchValue);
                 for (int i = 0; i < parts.Length && i < searchTime; i++)
                 {
-                    index += parts[i].Length + 1;
+                    index += parts[i].Length + (i == 0 ? 1 : searchValue.Length);
                 }
             }
             return index;

@@ -23,6 +23,11 @@ namespace GARNETO.Common.Tests
                 + "{ title: \"South\", objectcode: \"B2\", content: \"Road 2\",tel: \"120\", point: \"117.2|38.8\", isOpen: 0,icon: { w: 23, h: 25, l: 0, t: 21, x: 9, lb: 12} }",
                 points);
             Assert.Equal("var markers = ", BaiDuMapHelper.GetBaiduPointString("var markers = ", table.Clone()));
+
+            table.Columns.Add("IMAGEPATH");
+            table.Rows[1]["IMAGEPATH"] = "b.png";
+            Assert.EndsWith("isOpen: 0,imagepath:\"b.png\",icon: { w: 23, h: 25, l: 0, t: 21, x: 9, lb: 12} }",
+                BaiDuMapHelper.GetBaiduPointString("", table));
         }
     }
 }
