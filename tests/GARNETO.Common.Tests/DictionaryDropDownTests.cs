@@ -21,7 +21,7 @@ namespace GARNETO.Common.Tests
             return transaction;
         }
 
-        private static string Describe(List<ListItemEx> items)
+        internal static string Describe(List<ListItemEx> items)
         {
             return string.Join(" ", items.Select(item => item.Value + ":" + item.Text + ":" + item.Level + (item.Enabled ? "" : ":off")));
         }
