@@ -345,7 +345,7 @@ namespace GARNETO.Common
                     for (j = 0; j < data.Columns.Count; ++j)
                     {
                         ICell cell = dataRow.CreateCell(j);
-                        if (name != null && name.Count > j && changeColumnName)
+                        if (name != null && name.Count > j && name[j] != "" && changeColumnName)
                         {
                             // When changeColumnName is set, a DataTable column named "GroupLeaf"
                             // is written as "Leaf" under the "Group" merged cell. An empty group
@@ -624,7 +624,7 @@ namespace GARNETO.Common
                     for (j = 0; j < data.Columns.Count; ++j)
                     {
                         ICell cell = dataRow.CreateCell(j);
-                        if ((name != null && name.Count > j) && changeColumnName)
+                        if ((name != null && name.Count > j && name[j] != "") && changeColumnName)
                         {
                             cell.SetCellValue(data.Columns[j].ColumnName.Replace(name[j], ""));
                         }
@@ -868,7 +868,7 @@ namespace GARNETO.Common
                     for (j = 0; j < data.Columns.Count; ++j)
                     {
                         ICell cell = dataRow.CreateCell(j);
-                        if (name != null && name.Count > j)
+                        if (name != null && name.Count > j && name[j] != "")
                         {
                             cell.SetCellValue(data.Columns[j].ColumnName.Replace(name[j], ""));
                         }
@@ -1155,7 +1155,7 @@ namespace GARNETO.Common
                     for (j = 0; j < data.Columns.Count; ++j)
                     {
                         ICell cell = dataRow.CreateCell(j);
-                        if (name != null && name.Count > j && changeColumnName)
+                        if (name != null && name.Count > j && name[j] != "" && changeColumnName)
                         {
                             cell.SetCellValue(data.Columns[j].ColumnName.Replace(name[j], ""));
                         }

@@ -9,7 +9,7 @@ using System.Threading;
 namespace GARNETO.Common.Tests
 {
     /// <summary>
-    /// A remote service stood in for by an HTTP listener on 127.0.0.1 (the port of the test settings),
+    /// A remote service stood in for by an HTTP listener on 127.0.0.1 (by default the port of the test settings),
     /// keeping each request and answering with the test's own text.
     /// </summary>
     sealed class Listener : IDisposable
@@ -26,9 +26,9 @@ namespace GARNETO.Common.Tests
         private readonly Thread _Thread;
         public readonly List<Received> Requests = new List<Received>();
 
-        public Listener(Func<Received, string> answer, int status = 200)
+        public Listener(Func<Received, string> answer, int status = 200, string url = Url)
         {
-            _Listener.Prefixes.Add(Url);
+            _Listener.Prefixes.Add(url);
             _Listener.Start();
             _Thread = new Thread(() =>
             {
