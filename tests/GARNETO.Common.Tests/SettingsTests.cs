@@ -15,6 +15,8 @@ namespace GARNETO.Common.Tests
         [Fact]
         public void AppSettingIsAddedThenUpdated()
         {
+            // The settings are loaded before the file is rewritten, so no other test reads it half-written.
+            Assert.NotNull(ConfigurationManager.AppSettings["AppId"]);
             try
             {
                 CommonText.AddUpdateAppSettings("J07_KEY", "first");
