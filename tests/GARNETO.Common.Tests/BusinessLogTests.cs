@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using GARNETO.Common.Common;
 using GARNETO.Common.Models;
 using SuperMap.RealEstate.FrameWork.Business;
@@ -22,11 +21,6 @@ namespace GARNETO.Common.Tests
             Transaction transaction = Database.Open();
             Database.Execute(transaction, "DELETE FROM T_BUSINESSLOG WHERE TABLE_NAME = '" + tableName + "'");
             return transaction;
-        }
-
-        private static string BusinessLogFile()
-        {
-            return File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "log", DateTime.Now.ToString("yyyyMMdd") + "_BusinessLog.txt"));
         }
 
         [Fact]
@@ -101,15 +95,15 @@ namespace GARNETO.Common.Tests
             using (Transaction transaction = Database.Open())
             {
                 BusinessHelper.UpdateBusinessLogCheckState(transaction, 1, null, null, null, null);
-                Assert.Contains("SET  WHERE BUSINESSLOG_ID = 1", BusinessLogFile());
+                Assert.Contains("SET  WHERE BUSINESSLOG_ID = 1", LogUtilTests.ReadDefaultLog("_BusinessLog"));
 
                 transaction.Dispose();
                 BusinessHelper.RecordBusinessLog(transaction, 105, 1505, "J15_FAIL", "SALES", "insert-" + stamp, 1, 1, "");
                 BusinessHelper.UpdateBusinessLogCheckState(transaction, 105, 1505, "J15_FAIL", "SALES", "update-" + stamp, 1, 1);
             }
-            Assert.Contains("记录业务办理日志失败！执行语句：", BusinessLogFile());
-            Assert.Contains("insert-" + stamp, BusinessLogFile());
-            Assert.Contains("update-" + stamp, BusinessLogFile());
+            Assert.Contains("记录业务办理日志失败！执行语句：", LogUtilTests.ReadDefaultLog("_BusinessLog"));
+            Assert.Contains("insert-" + stamp, LogUtilTests.ReadDefaultLog("_BusinessLog"));
+            Assert.Contains("update-" + stamp, LogUtilTests.ReadDefaultLog("_BusinessLog"));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using GARNETO.Common.Common;
 using Xunit;
 
@@ -64,7 +63,7 @@ namespace GARNETO.Common.Tests
                 Assert.False(CommonHelper.SynchroDataVersion("T_FAIL", "1", "SP01"));
                 Assert.False(CommonHelper.SynchroUploadDataVersion("{}", "UPLOAD_FAIL", Listener.Url + "upload.asmx"));
             }
-            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "log", DateTime.Now.ToString("yyyyMMdd") + ".txt"));
+            string log = LogUtilTests.ReadDefaultLog();
             Assert.Contains("[T_FAIL]数据版本同步异常：" + stamp, log);
             Assert.Contains("[UPLOAD_FAIL]数据版本同步异常：" + stamp, log);
         }

@@ -6,6 +6,14 @@ namespace GARNETO.Common.Tests
 {
     public class LogUtilTests
     {
+        /// <summary>
+        /// Today's default log file: its name is the date plus the suffix, in BaseDirectory + "log" as the code joins them.
+        /// </summary>
+        internal static string ReadDefaultLog(string suffix = "")
+        {
+            return File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "log", DateTime.Now.ToString("yyyyMMdd") + suffix + ".txt"));
+        }
+
         [Fact]
         public void EveryFormWritesMessageAndExceptionText()
         {
@@ -22,14 +30,12 @@ namespace GARNETO.Common.Tests
             LogUtil.WriteLog(new Exception("e3-" + stamp), "m3-" + stamp);
             LogUtil.WriteLog(null, "m4-" + stamp, stamp);
 
-            // The default folder is BaseDirectory + "log", as the code joins them.
-            string defaultDirectory = AppDomain.CurrentDomain.BaseDirectory + "log";
-            string daily = File.ReadAllText(Path.Combine(defaultDirectory, DateTime.Now.ToString("yyyyMMdd") + ".txt"));
+            string daily = ReadDefaultLog();
             foreach (string text in new[] { "Message:e1-", "m2-", "Message:e3-", "m3-" })
             {
                 Assert.Contains(text + stamp, daily);
             }
-            Assert.Contains("m4-" + stamp, File.ReadAllText(Path.Combine(defaultDirectory, stamp + ".txt")));
+            Assert.Contains("m4-" + stamp, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "log", stamp + ".txt")));
         }
     }
 }

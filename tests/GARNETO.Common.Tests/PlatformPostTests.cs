@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Specialized;
-using System.IO;
 using GARNETO.Common.Common;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -37,7 +36,7 @@ namespace GARNETO.Common.Tests
             string result = CommonHelper.HttpUrlPost("body-" + stamp, "http://127.0.0.1:1/closed");
 
             Assert.Contains("WebException", result);
-            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "log", DateTime.Now.ToString("yyyyMMdd") + ".txt"));
+            string log = LogUtilTests.ReadDefaultLog();
             Assert.Contains("Post请求：body-" + stamp + "，http://127.0.0.1:1/closed", log);
         }
 
@@ -55,7 +54,7 @@ namespace GARNETO.Common.Tests
                 Assert.Equal("done /command/WebSocket/sendSocketMsg", CommonHelper.PostCommandToSocketService("SP01,SP02", "5", "2024-03-15"));
                 JObject command = JObject.Parse(listener.Last.Body);
                 Assert.Equal("SP01,SP02|5|2024-03-15|", string.Join("|", command["ServerpartShopCodeS"], command["TableName"], command["OperateTime"], command["SocketContent"]));
-                string commandLog = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "log", DateTime.Now.ToString("yyyyMMdd") + "_Command.txt"));
+                string commandLog = LogUtilTests.ReadDefaultLog("_Command");
                 Assert.Contains("返回结果：done /command/WebSocket/sendSocketMsg", commandLog);
 
                 Assert.Equal("done /commercial/BaseInfo/RecordShopCount?Serverpart_ID=7&Statistics_Date=20240315", CommonHelper.RecordShopCount("7", "20240315"));

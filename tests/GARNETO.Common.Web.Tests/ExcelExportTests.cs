@@ -26,7 +26,7 @@ namespace GARNETO.Common.Web.Tests
             return new HSSFWorkbook(new MemoryStream(sent)).GetSheetAt(0);
         }
 
-        private static string Row(ISheet sheet, int index)
+        internal static string Row(ISheet sheet, int index)
         {
             return string.Join("|", sheet.GetRow(index).Cells.Select(cell => cell.ToString()));
         }

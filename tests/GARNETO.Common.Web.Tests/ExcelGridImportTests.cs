@@ -13,11 +13,6 @@ namespace GARNETO.Common.Web.Tests
 {
     public class ExcelGridImportTests
     {
-        private static string Row(ISheet sheet, int index)
-        {
-            return string.Join("|", sheet.GetRow(index).Cells.Select(cell => cell.ToString()));
-        }
-
         private static string WriteWorkbook(IWorkbook workbook, string extension)
         {
             ISheet sheet = workbook.CreateSheet("订单");
@@ -59,12 +54,12 @@ namespace GARNETO.Common.Web.Tests
             new ExcelHelper().GridViewToExcel("商品", "S", "商品表", "", "2024年3月", "", "", grid, false);
             ISheet sheet = new HSSFWorkbook(new MemoryStream(request.Sent())).GetSheetAt(0);
 
-            Assert.Equal("商品表", Row(sheet, 0));
-            Assert.Equal("2024年3月", Row(sheet, 1));
-            Assert.Equal("序号|名称|备注", Row(sheet, 2));
-            Assert.Equal("1.|苹果|很长的备注全文", Row(sheet, 3));
-            Assert.Equal("2.|梨|短", Row(sheet, 4));
-            Assert.Equal("|合计2|", Row(sheet, 5));
+            Assert.Equal("商品表", ExcelExportTests.Row(sheet, 0));
+            Assert.Equal("2024年3月", ExcelExportTests.Row(sheet, 1));
+            Assert.Equal("序号|名称|备注", ExcelExportTests.Row(sheet, 2));
+            Assert.Equal("1.|苹果|很长的备注全文", ExcelExportTests.Row(sheet, 3));
+            Assert.Equal("2.|梨|短", ExcelExportTests.Row(sheet, 4));
+            Assert.Equal("|合计2|", ExcelExportTests.Row(sheet, 5));
         }
 
         [Fact]
@@ -93,7 +88,7 @@ namespace GARNETO.Common.Web.Tests
             new ExcelHelper().ExcelExport(path, "订单", true);
 
             ISheet sheet = new HSSFWorkbook(new MemoryStream(request.Sent())).GetSheet("订单");
-            Assert.Equal("A1|5", Row(sheet, 1));
+            Assert.Equal("A1|5", ExcelExportTests.Row(sheet, 1));
             Assert.Equal("attachment; filename=\"采购单导入模板.xls\"", request.Headers["Content-Disposition"]);
         }
     }
