@@ -1488,11 +1488,9 @@ namespace GARNETO.Common
                             count++;
                         }
                     }
+                    // The next row written overwrites the last header row.
+                    count--;
                 }
-                // This step runs even when TitleText is empty, so the next row written overwrites
-                // the last header row or the period line. When no title, period or header rows
-                // were written, count becomes -1 and CreateRow(-1) fails.
-                count--;
 
                 if (isColumnWritten == true) //写入DataTable的列名
                 {
@@ -2139,6 +2137,10 @@ namespace GARNETO.Common
                     }
                     else
                     {
+                        for (int i = 0; i < cellCount; ++i)
+                        {
+                            data.Columns.Add((Convert.ToChar(65 + i)).ToString());
+                        }
                         startRow = sheet.FirstRowNum;
                     }
 

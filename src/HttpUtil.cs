@@ -97,6 +97,10 @@ namespace GARNETO.Common
                     }
                 }
             }
+            else
+            {
+                httpWebRequest.ContentLength = 0;
+            }
 
             var response = httpWebRequest.GetResponse() as HttpWebResponse;
             if (response == null)

@@ -274,7 +274,7 @@ namespace GARNETO.Common.Common
                 // A new GUID is issued on every call, so loading the same user again replaces any
                 // earlier passport GUID.
                 context.Session["Passport_Guid"] = Guid.NewGuid().ToString();
-                context.Session["User_EnabledCityAuthority"] = "USER_ENABLEDCITYAUTHORITY";
+                context.Session["User_EnabledCityAuthority"] = dtUserInfo.Rows[0]["USER_ENABLEDCITYAUTHORITY"];
                 context.Session["User_CityAuthority"] = dtUserInfo.Rows[0]["USER_CITYAUTHORITY"];
                 context.Session["User_EnabledLicense"] = dtUserInfo.Rows[0]["USER_ENABLEDLICENSE"];
                 context.Session["User_License"] = dtUserInfo.Rows[0]["USER_LICENSE"];
@@ -333,7 +333,7 @@ namespace GARNETO.Common.Common
             // The walk assumes the parent chain never loops back to itself; otherwise the
             // recursion would not end.
             string queryExpression = "FIELDENUM_PID = '" + Pid + "'" + (obscureName == "" ? "" : " AND FIELDENUM_NAME LIKE '" + obscureName + "'");
-            DataRow[] drs = _SearchDataTable.Select(queryExpression);
+            DataRow[] drs = _SearchDataTable.Select(queryExpression, "FIELDENUM_INDEX,FIELDENUM_VALUE");
             if (drs.Length == 0)
             {
                 return;
@@ -357,8 +357,8 @@ namespace GARNETO.Common.Common
             string SqlSentence = "SELECT * FROM V_FIELDENUM WHERE FIELDEXPLAIN_FIELD = '" + ToSqlLiteral(FieldExplain_Field) + "'";
             DataTable _SearchDataTable = new SuperMap.RealEstate.CoreFrameWork.Dictionary.Business.FieldEnum(transaction).ExecuteDataTable(SqlSentence);
             // Sorting by parent, index and value, and then copying with ToTable, gives a table
-            // whose rows are physically stored in that order. The unsorted Select in
-            // GetSubFieldEnum therefore returns siblings in index order.
+            // whose rows are stored in that order. A filtered Select need not keep that order, so
+            // GetSubFieldEnum passes the index sort to its Select.
             _SearchDataTable.DefaultView.Sort = "FIELDENUM_PID,FIELDENUM_INDEX,FIELDENUM_VALUE";
             return _SearchDataTable.DefaultView.ToTable();
         }

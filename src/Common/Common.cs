@@ -54,9 +54,9 @@ namespace GARNETO.Common.Common
         {
             StringBuilder sb = new StringBuilder();
 
-            if (list.Count == 0 || list == null)
+            if (list == null || list.Count == 0)
             {
-                sb.Append(id).Append("=''").ToString();
+                return "(" + sb.Append(id).Append("=''").ToString() + ")";
             }
             for (int i = 0; i < list.Count; i++)
             {
@@ -265,6 +265,7 @@ namespace GARNETO.Common.Common
                 {
                     index += parts[i].Length + 1;
                 }
+                index = parts.Length > searchTime ? index + startIndex : -1;
             }
             return index;
         }
@@ -287,6 +288,7 @@ namespace GARNETO.Common.Common
                 {
                     index += parts[i].Length + (i == 0 ? 1 : searchValue.Length);
                 }
+                index = parts.Length > searchTime ? index + startIndex : -1;
             }
             return index;
         }

@@ -505,7 +505,7 @@ namespace GARNETO.Common.Common
             string url = ConfigurationManager.AppSettings["WebAPIUrl"];
             string parameters = string.Format("/DataTransfer/SynchroCommodity?CommodityJson={0}&ProvinceCode={1}&ServerpartID={2}", CommodityJson, ProvinceCode, ServerpartID);
             string contentType = "application/json;charset=UTF-8";
-            return HttpUrlPost(parameters, url, "", contentType);
+            return HttpUrlPost(parameters, url + parameters, "", contentType);
         }
         /// <summary>
         /// 同步数据以JSon格式上传
@@ -519,7 +519,7 @@ namespace GARNETO.Common.Common
             string url = ConfigurationManager.AppSettings["WebAPIUrl"] + "_" + ProvinceCode;
             string parameters = string.Format("/DataTransfer/SynchroCommodity?CommodityJson={0}&ServerpartID={1}&ProvinceCode={2}", CommodityJson, ServerpartID, ProvinceCode);
             string contentType = "application/json;charset=UTF-8";
-            return HttpUrlPost(parameters, url, "", contentType);
+            return HttpUrlPost(parameters, url + parameters, "", contentType);
         }
 
         public static string PostCommandToSocketService(string ServerpartShopCodeS, string TableName, string OperateTime)

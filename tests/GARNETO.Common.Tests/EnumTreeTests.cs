@@ -40,6 +40,10 @@ namespace GARNETO.Common.Tests
                 values = "";
                 BusinessHelper.GetSubFieldEnum(transaction, "J18_AREA", ref values, "-1", "%浙%");
                 Assert.Equal("33", values);
+
+                values = "";
+                BusinessHelper.GetSubFieldEnum(transaction, "J18_AREA", ref values, "-1", "%");
+                Assert.Equal("33,3301,330106,3302,32", values);
             }
         }
 

@@ -18,6 +18,9 @@ namespace GARNETO.Common.Tests
 
                 Assert.Equal("POST /form application/x-www-form-urlencoded a=1&b=x y", string.Join(" ", listener.Last.Method, listener.Last.RawUrl, listener.Last.ContentType, listener.Last.Body));
                 Assert.Equal("GarnetoAgent", listener.Last.Headers["User-Agent"]);
+
+                Assert.Equal("form ok", HttpUtil.HttpUrlPost(Listener.Url + "empty", null));
+                Assert.Equal("POST /empty 0", string.Join(" ", listener.Last.Method, listener.Last.RawUrl, listener.Last.Headers["Content-Length"]));
             }
         }
 

@@ -28,6 +28,7 @@ namespace GARNETO.Common.Tests
         {
             Assert.Equal("(ID in ('a','b'''))", CommonText.GetInString("ID", new List<string> { "a", "b'" }));
             Assert.Equal("(ID='')", CommonText.GetInString("ID", new List<string>()));
+            Assert.Equal("(ID='')", CommonText.GetInString("ID", null));
 
             string inText = CommonText.GetInString("ID", Enumerable.Range(0, 902).Select(i => i.ToString()).ToList());
             Assert.StartsWith("(ID in ('0','1',", inText);
@@ -63,6 +64,10 @@ namespace GARNETO.Common.Tests
             Assert.Equal(2, CommonText.ValueIndexOf("ab--cd--ef", "--"));
             Assert.Equal(6, CommonText.ValueIndexOf("ab--cd--ef", "--", 0, 2));
             Assert.Equal(-1, CommonText.ValueIndexOf("abc", "--"));
+            Assert.Equal(-1, CommonText.ValueIndexOf("a,b,c", ',', 0, 3));
+            Assert.Equal(-1, CommonText.ValueIndexOf("ab--cd--ef", "--", 0, 3));
+            Assert.Equal(7, CommonText.ValueIndexOf("a,b,c;d,e", ',', 4));
+            Assert.Equal(6, CommonText.ValueIndexOf("ab--cd--ef", "--", 3));
         }
     }
 }

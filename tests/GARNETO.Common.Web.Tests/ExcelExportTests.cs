@@ -110,6 +110,10 @@ namespace GARNETO.Common.Web.Tests
             Assert.Equal("急 & 快", sheet.GetRow(4).GetCell(3).StringCellValue);
             Assert.Contains("B3:C3", Merged(sheet));
 
+            sheet = Export(excel => excel.DataTableToExcelss("", "按月", "", "制表人", "日期", "", 1, "报表", Sales(), "S", true));
+            Assert.Equal("按月", Row(sheet, 0));
+            Assert.Equal("名称|销售数量|销售金额|备注", Row(sheet, 1));
+
             var excelHelper = new ExcelHelper();
             Assert.Equal(new Dictionary<string, int> { { "名称", 1 }, { "销售", 2 }, { "备注", 1 } }, excelHelper.GetTitleRows(1, header));
             Assert.Equal(new Dictionary<string, int> { { "名称", 2 }, { "销售", 1 }, { "备注", 1 } }, excelHelper.GetTitleRows(2, header, 1));

@@ -75,6 +75,10 @@ namespace GARNETO.Common.Web.Tests
                 Assert.Equal("编号,数量", string.Join(",", named.Columns.Cast<DataColumn>().Select(column => column.ColumnName)));
                 Assert.Equal("A1|5", string.Join("|", named.Rows[0].ItemArray));
 
+                DataTable plain = new ExcelHelper().ExcelToDataTable(path, "订单", false);
+                Assert.Equal("A,B", string.Join(",", plain.Columns.Cast<DataColumn>().Select(column => column.ColumnName)));
+                Assert.Equal("编号|数量|A1|5", string.Join("|", plain.Rows.Cast<DataRow>().SelectMany(row => row.ItemArray)));
+
                 Assert.Equal("A1", new ExcelHelper().ExcelToDataTable(path, "缺少", true).Rows[0]["编号"]);
                 Assert.Equal("A1", new ExcelHelper().ExcelToDataTable(path, null, true).Rows[0]["编号"]);
             }

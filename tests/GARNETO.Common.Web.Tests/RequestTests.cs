@@ -29,8 +29,8 @@ namespace GARNETO.Common.Web.Tests
             using (var transaction = new Transaction(PageRequest.ConnectionString))
             {
                 new User(transaction).ExecuteNonQuery(@"DELETE FROM T_USER WHERE USER_ID = 1601;
-                    INSERT INTO T_USER (USER_ID, USER_PASSPORT, USER_NAME, USER_CITYAUTHORITY, USER_ENABLEDLICENSE, USER_LICENSE, USER_MOBILEPHONE, USER_PROVINCE, PROVINCE_UNIT)
-                    VALUES (1601, 'zhang', '张三', '3301', 1, 'L1', '13800000000', '33', '浙江公司')");
+                    INSERT INTO T_USER (USER_ID, USER_PASSPORT, USER_NAME, USER_CITYAUTHORITY, USER_ENABLEDCITYAUTHORITY, USER_ENABLEDLICENSE, USER_LICENSE, USER_MOBILEPHONE, USER_PROVINCE, PROVINCE_UNIT)
+                    VALUES (1601, 'zhang', '张三', '3301', 0, 1, 'L1', '13800000000', '33', '浙江公司')");
 
                 foreach (string userId in new[] { " ", "16x", "1699" })
                 {
@@ -40,8 +40,8 @@ namespace GARNETO.Common.Web.Tests
 
                 BusinessHelper.GetPassportInfoSession(transaction, context, " 1601 ");
             }
-            Assert.Equal("zhang|1601|张三|True|3301|1|L1|13800000000|33|浙江公司", string.Join("|", context.Session["Passport_UserName"], context.Session["User_ID"],
-                context.Session["User_Name"], context.Session["User_Authenticated"], context.Session["User_CityAuthority"], context.Session["User_EnabledLicense"],
+            Assert.Equal("zhang|1601|张三|True|0|3301|1|L1|13800000000|33|浙江公司", string.Join("|", context.Session["Passport_UserName"], context.Session["User_ID"],
+                context.Session["User_Name"], context.Session["User_Authenticated"], context.Session["User_EnabledCityAuthority"], context.Session["User_CityAuthority"], context.Session["User_EnabledLicense"],
                 context.Session["User_License"], context.Session["User_UserMobilephone"], context.Session["User_ProvinceCode"], context.Session["User_ProvinceUnit"]));
             Assert.True(Guid.TryParse((string)context.Session["Passport_Guid"], out _));
         }
