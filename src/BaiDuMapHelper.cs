@@ -1,5 +1,6 @@
 using System.Data;
 using System.Data.SqlClient;
+using System.Web;
 using Newtonsoft.Json;
 namespace GARNETO.Common
 {
@@ -8,8 +9,8 @@ namespace GARNETO.Common
 
         /// <summary>
         /// Appends one marker object per row to PointString and returns the result. An empty table
-        /// returns PointString unchanged. Each value is inserted between quotes as it stands, and a
-        /// DBNull cell becomes an empty string.
+        /// returns PointString unchanged. Each value is escaped as JavaScript string text between its
+        /// quotes, and a DBNull cell becomes an empty string.
         /// </summary>
         public static string GetBaiduPointString(string PointString, System.Data.DataTable _DataTable)
         {
@@ -36,7 +37,7 @@ namespace GARNETO.Common
                     // leaves out the imagepath key instead of failing.
                     try
                     {
-                        imagePath = "imagepath:\"" + _DataTable.Rows[i]["IMAGEPATH"]?.ToString() + "\",";
+                        imagePath = "imagepath:\"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["IMAGEPATH"]?.ToString()) + "\",";
                     }
                     catch
                     {
@@ -44,10 +45,10 @@ namespace GARNETO.Common
                     }
                     // Coordinates are joined into one string as "MAPX|MAPY", so a reader must
                     // split on the pipe.
-                    PointString = PointString + "{ title: \"" + _DataTable.Rows[i]["MAPINFO"].ToString()
-                        + "\", objectcode: \"" + _DataTable.Rows[i]["MAP_OBJECTCODE"].ToString()
-                         + "\", content: \"" + _DataTable.Rows[i]["MAP_ADDRESS"].ToString() + "\",tel: \"" + _DataTable.Rows[i]["MAP_TEL"].ToString()
-                        + "\", point: \"" + _DataTable.Rows[i]["MAPX"].ToString() + "|" + _DataTable.Rows[i]["MAPY"].ToString() + "\", isOpen: 0," + imagePath + "icon: { w: 23, h: 25, l: " + iconShowClass + ", t: 21, x: 9, lb: 12} }";
+                    PointString = PointString + "{ title: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAPINFO"].ToString())
+                        + "\", objectcode: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAP_OBJECTCODE"].ToString())
+                         + "\", content: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAP_ADDRESS"].ToString()) + "\",tel: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAP_TEL"].ToString())
+                        + "\", point: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAPX"].ToString()) + "|" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAPY"].ToString()) + "\", isOpen: 0," + imagePath + "icon: { w: 23, h: 25, l: " + iconShowClass + ", t: 21, x: 9, lb: 12} }";
 
                 }
                 else
@@ -55,19 +56,19 @@ namespace GARNETO.Common
                     string imagePath = "";
                     try
                     {
-                        imagePath = "imagepath:\"" + _DataTable.Rows[i]["IMAGEPATH"]?.ToString() + "\",";
+                        imagePath = "imagepath:\"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["IMAGEPATH"]?.ToString()) + "\",";
                     }
                     catch
                     {
                         imagePath = "";
                     }
-                    PointString = PointString + "{ title: \"" + _DataTable.Rows[i]["MAPINFO"].ToString()
-                        + "\", objectcode: \"" + _DataTable.Rows[i]["MAP_OBJECTCODE"].ToString()
-                        + "\", content: \"" + _DataTable.Rows[i]["MAP_ADDRESS"].ToString()
-                        + "\",tel: \"" + _DataTable.Rows[i]["MAP_TEL"].ToString()
+                    PointString = PointString + "{ title: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAPINFO"].ToString())
+                        + "\", objectcode: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAP_OBJECTCODE"].ToString())
+                        + "\", content: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAP_ADDRESS"].ToString())
+                        + "\",tel: \"" + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAP_TEL"].ToString())
                         + "\", point: \""
-                        + _DataTable.Rows[i]["MAPX"].ToString() + "|"
-                        + _DataTable.Rows[i]["MAPY"].ToString() + "\", isOpen: 0,"
+                        + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAPX"].ToString()) + "|"
+                        + HttpUtility.JavaScriptStringEncode(_DataTable.Rows[i]["MAPY"].ToString()) + "\", isOpen: 0,"
                         + imagePath
                         + "icon: { w: 23, h: 25, l: "
                         + iconShowClass +

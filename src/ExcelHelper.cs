@@ -1810,12 +1810,12 @@ namespace GARNETO.Common
                     try
                     {
                         // The XSSF (.xlsx) parse is tried first, and on failure HSSF (.xls) is
-                        // tried. The same stream is reused without rewinding, so the second
-                        // attempt starts where the first stopped reading.
+                        // tried on the same stream, rewound to its start.
                         wk = new XSSFWorkbook(fs);   //xlsx数据读入 wk为一个Excel对象
                     }
                     catch (Exception)
                     {
+                        fs.Position = 0;
                         wk = new HSSFWorkbook(fs);   //xls数据读入 wk为一个Excel对象
                     }
                 }
@@ -2092,6 +2092,7 @@ namespace GARNETO.Common
                 }
                 catch
                 {
+                    fs.Position = 0;
                     workbook = new HSSFWorkbook(fs);
                 }
                 if (sheetName != null)

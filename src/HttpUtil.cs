@@ -82,11 +82,11 @@ namespace GARNETO.Common
                     {
                         if (num > 0)
                         {
-                            builder.AppendFormat("&{0}={1}", key, parameters[key]);
+                            builder.AppendFormat("&{0}={1}", key, WebUtility.UrlEncode(parameters[key]));
                         }
                         else
                         {
-                            builder.AppendFormat("{0}={1}", key, parameters[key]);
+                            builder.AppendFormat("{0}={1}", key, WebUtility.UrlEncode(parameters[key]));
                             num++;
                         }
                     }
@@ -130,7 +130,7 @@ namespace GARNETO.Common
             request.Method = "GET";
             request.ContentType = "text/html;charset=UTF-8";
             request.UserAgent = null;
-            request.Timeout = timeout;//连接时间为200
+            request.Timeout = timeout * 1000;//连接时间为200秒
 
             System.Net.HttpWebResponse response;
             try
@@ -140,6 +140,10 @@ namespace GARNETO.Common
             catch (WebException wex)
             {
                 response = (HttpWebResponse)wex.Response;
+                if (response == null)
+                {
+                    throw;
+                }
 
             }
             System.IO.Stream s = response.GetResponseStream();

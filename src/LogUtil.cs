@@ -87,14 +87,18 @@ namespace GARNETO.Common
                     System.IO.Directory.CreateDirectory(DirectoryName);
                 }
                 //写数据信息
-                StreamWriter sw;
-                sw = new StreamWriter(DirectoryName + @"\" + FileName + ".txt", true);
-                sw.WriteLine(message);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(DirectoryName + @"\" + FileName + ".txt", true))
+                {
+                    sw.WriteLine(message);
+                }
             }
             catch (Exception ep)
             {
-                WriteLog(ep, "", "", @"D:\RebuildLog");
+                // The fallback folder is tried once; when it fails too, the message is dropped.
+                if (DirectoryName != @"D:\RebuildLog")
+                {
+                    WriteLog(ep, "", "", @"D:\RebuildLog");
+                }
             }
         }
     }

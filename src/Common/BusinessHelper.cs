@@ -332,7 +332,7 @@ namespace GARNETO.Common.Common
             // out together with all of its descendants, even when those descendants would match.
             // The walk assumes the parent chain never loops back to itself; otherwise the
             // recursion would not end.
-            string queryExpression = "FIELDENUM_PID = '" + Pid + "'" + (obscureName == "" ? "" : " AND FIELDENUM_NAME LIKE '" + obscureName + "'");
+            string queryExpression = "FIELDENUM_PID = '" + Pid + "'" + (obscureName == "" ? "" : " AND FIELDENUM_NAME LIKE '" + obscureName.Replace("'", "''") + "'");
             DataRow[] drs = _SearchDataTable.Select(queryExpression, "FIELDENUM_INDEX,FIELDENUM_VALUE");
             if (drs.Length == 0)
             {
@@ -557,7 +557,7 @@ namespace GARNETO.Common.Common
             // The name filter is a contains match, with wildcards added on both sides.
             if (!string.IsNullOrWhiteSpace(obscureName))
             {
-                dt.DefaultView.RowFilter = SuperMap.RealEstate.CoreFrameWork.Dictionary.Interface.TableSchema_ExplainType.Fields.EXPLAINTYPE_NAME + " like '%" + obscureName + "%'";
+                dt.DefaultView.RowFilter = SuperMap.RealEstate.CoreFrameWork.Dictionary.Interface.TableSchema_ExplainType.Fields.EXPLAINTYPE_NAME + " like '%" + obscureName.Replace("'", "''") + "%'";
             }
             // Sorting and then calling ToTable returns a copy whose rows are stored in index, name
             // and ID order.

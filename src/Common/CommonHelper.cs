@@ -202,6 +202,8 @@ namespace GARNETO.Common.Common
 
             Dictionary<string, Dictionary<string, string>> dictionary = new Dictionary<string, Dictionary<string, string>>();
             List<string> fields = new List<string>();
+            // The cache key holds the filters, so a filtered set is served only to the same filters.
+            string cacheFilter = "|" + obscureValue + "|" + ValueLength;
 
             foreach (string field in FieldExplain_Fields)
             {
@@ -211,7 +213,7 @@ namespace GARNETO.Common.Common
                 {
                     CarcheDictionaryEx cacheDic;
 
-                    if (ServiceCacheHelper<CarcheDictionaryEx>.Read(upperField, out cacheDic))
+                    if (ServiceCacheHelper<CarcheDictionaryEx>.Read(upperField + cacheFilter, out cacheDic))
                     {
                         dictionary.Add(upperField, new Dictionary<string, string>(cacheDic.Dictionary));
                     }
@@ -263,7 +265,7 @@ namespace GARNETO.Common.Common
                 Dictionary<string, string> dic = newDictionary[sField];
                 cacheDic.Dictionary = new Dictionary<string, string>(dic);
 
-                ServiceCacheHelper<CarcheDictionaryEx>.Insert(sField, cacheDic);
+                ServiceCacheHelper<CarcheDictionaryEx>.Insert(sField + cacheFilter, cacheDic);
                 dictionary.Add(sField, new Dictionary<string, string>(dic));
             }
             return dictionary;
@@ -339,7 +341,7 @@ namespace GARNETO.Common.Common
         {
             try
             {
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
                 CookieContainer cookieContainer = new CookieContainer();
                 byte[] data = Encoding.UTF8.GetBytes(postDataStr);
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
@@ -503,7 +505,7 @@ namespace GARNETO.Common.Common
         public static string PostCommodityToWebAPI(string CommodityJson, string ProvinceCode, string ServerpartID)
         {
             string url = ConfigurationManager.AppSettings["WebAPIUrl"];
-            string parameters = string.Format("/DataTransfer/SynchroCommodity?CommodityJson={0}&ProvinceCode={1}&ServerpartID={2}", CommodityJson, ProvinceCode, ServerpartID);
+            string parameters = string.Format("/DataTransfer/SynchroCommodity?CommodityJson={0}&ProvinceCode={1}&ServerpartID={2}", WebUtility.UrlEncode(CommodityJson), ProvinceCode, ServerpartID);
             string contentType = "application/json;charset=UTF-8";
             return HttpUrlPost(parameters, url + parameters, "", contentType);
         }
@@ -516,8 +518,8 @@ namespace GARNETO.Common.Common
         /// <returns></returns>
         public static string PostCommodityToWebAPIIMP(string ProvinceCode, string CommodityJson, string ServerpartID)
         {
-            string url = ConfigurationManager.AppSettings["WebAPIUrl"] + "_" + ProvinceCode;
-            string parameters = string.Format("/DataTransfer/SynchroCommodity?CommodityJson={0}&ServerpartID={1}&ProvinceCode={2}", CommodityJson, ServerpartID, ProvinceCode);
+            string url = ConfigurationManager.AppSettings["WebAPIUrl_" + ProvinceCode];
+            string parameters = string.Format("/DataTransfer/SynchroCommodity?CommodityJson={0}&ServerpartID={1}&ProvinceCode={2}", WebUtility.UrlEncode(CommodityJson), ServerpartID, ProvinceCode);
             string contentType = "application/json;charset=UTF-8";
             return HttpUrlPost(parameters, url + parameters, "", contentType);
         }

@@ -28,6 +28,9 @@ namespace GARNETO.Common.Tests
             table.Rows[1]["IMAGEPATH"] = "b.png";
             Assert.EndsWith("isOpen: 0,imagepath:\"b.png\",icon: { w: 23, h: 25, l: 0, t: 21, x: 9, lb: 12} }",
                 BaiDuMapHelper.GetBaiduPointString("", table));
+
+            table.Rows[0]["MAPINFO"] = "Say \"hi\" \\ </script>";
+            Assert.StartsWith("{ title: \"Say \\\"hi\\\" \\\\ \\u003c/script\\u003e\", objectcode", BaiDuMapHelper.GetBaiduPointString("", table));
         }
     }
 }

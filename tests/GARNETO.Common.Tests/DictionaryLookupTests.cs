@@ -49,6 +49,7 @@ namespace GARNETO.Common.Tests
             {
                 Assert.Equal(new Dictionary<string, string> { { "20", "二" } },
                     CommonHelper.GetDictionaryKeyValue(transaction, "2%", 2, "J14_FILTER"));
+                Assert.Equal(3, CommonHelper.GetDictionaryKeyValue(transaction, "", null, "J14_FILTER").Count);
             }
 
             var yesNo = CommonHelper.GetDictionaryByYesNo("A", "B");

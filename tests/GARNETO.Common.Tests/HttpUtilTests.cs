@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -13,10 +14,10 @@ namespace GARNETO.Common.Tests
         {
             using (var listener = new Listener(request => "form ok"))
             {
-                var form = new Dictionary<string, string> { { "a", "1" }, { "b", "x y" } };
+                var form = new Dictionary<string, string> { { "a", "1" }, { "b", "x y&c=中" } };
                 Assert.Equal("form ok", HttpUtil.HttpUrlPost(Listener.Url + "form", form, "GarnetoAgent"));
 
-                Assert.Equal("POST /form application/x-www-form-urlencoded a=1&b=x y", string.Join(" ", listener.Last.Method, listener.Last.RawUrl, listener.Last.ContentType, listener.Last.Body));
+                Assert.Equal("POST /form application/x-www-form-urlencoded a=1&b=x+y%26c%3D%E4%B8%AD", string.Join(" ", listener.Last.Method, listener.Last.RawUrl, listener.Last.ContentType, listener.Last.Body));
                 Assert.Equal("GarnetoAgent", listener.Last.Headers["User-Agent"]);
 
                 Assert.Equal("form ok", HttpUtil.HttpUrlPost(Listener.Url + "empty", null));
@@ -45,13 +46,19 @@ namespace GARNETO.Common.Tests
         {
             using (var listener = new Listener(request => "page " + request.RawUrl))
             {
-                Assert.Equal("page /a?x=1", HttpUtil.HttpUrlGet(Listener.Url + "a?x=1", 5000));
+                Assert.Equal("page /a?x=1", HttpUtil.HttpUrlGet(Listener.Url + "a?x=1", 5));
                 Assert.Equal("GET", listener.Last.Method);
             }
             using (new Listener(request => "missing", 404))
             {
-                Assert.Equal("missing", HttpUtil.HttpUrlGet(Listener.Url + "b", 5000));
+                Assert.Equal("missing", HttpUtil.HttpUrlGet(Listener.Url + "b", 5));
             }
+            // The default timeout is 200 seconds, and a failure with no answer throws the WebException.
+            using (new Listener(request => { Thread.Sleep(500); return "slow"; }))
+            {
+                Assert.Equal("slow", HttpUtil.HttpUrlGet(Listener.Url + "c"));
+            }
+            Assert.Throws<WebException>(() => HttpUtil.HttpUrlGet(Listener.Url + "d", 5));
         }
     }
 }

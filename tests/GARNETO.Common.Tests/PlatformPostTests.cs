@@ -45,12 +45,12 @@ namespace GARNETO.Common.Tests
         {
             using (var listener = new Listener(request => "done " + request.RawUrl))
             {
-                const string commodity = "/DataTransfer/SynchroCommodity?CommodityJson=[1]&ProvinceCode=33&ServerpartID=7";
+                const string commodity = "/DataTransfer/SynchroCommodity?CommodityJson=%5B1%5D&ProvinceCode=33&ServerpartID=7";
                 Assert.Equal("done /webapi" + commodity, CommonHelper.PostCommodityToWebAPI("[1]", "33", "7"));
                 Assert.Equal("POST /webapi" + commodity + " application/json;charset=UTF-8 " + commodity, Describe(listener.Last));
 
-                Assert.Equal("done /webapi_33/DataTransfer/SynchroCommodity?CommodityJson=[2]&ServerpartID=8&ProvinceCode=33", CommonHelper.PostCommodityToWebAPIIMP("33", "[2]", "8"));
-                Assert.Equal("/DataTransfer/SynchroCommodity?CommodityJson=[2]&ServerpartID=8&ProvinceCode=33", listener.Last.Body);
+                Assert.Equal("done /province33/DataTransfer/SynchroCommodity?CommodityJson=%5B2%5D&ServerpartID=8&ProvinceCode=33", CommonHelper.PostCommodityToWebAPIIMP("33", "[2]", "8"));
+                Assert.Equal("/DataTransfer/SynchroCommodity?CommodityJson=%5B2%5D&ServerpartID=8&ProvinceCode=33", listener.Last.Body);
 
                 Assert.Equal("done /command/WebSocket/sendSocketMsg", CommonHelper.PostCommandToSocketService("SP01,SP02", "5", "2024-03-15"));
                 JObject command = JObject.Parse(listener.Last.Body);
