@@ -38,16 +38,7 @@ namespace GARNETO.Common.Tests
             Assert.Contains("m4-" + stamp, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "log", stamp + ".txt")));
 
             // A folder below a file can't be made, and here the fallback folder can't be written either: the message is dropped.
-            string current = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = directory;
-            try
-            {
-                LogUtil.WriteLog(new Exception("lost"), "", "lost", Path.Combine(directory, "named.txt", "below"));
-            }
-            finally
-            {
-                Environment.CurrentDirectory = current;
-            }
+            LogUtil.WriteLog(new Exception("lost"), "", "lost", Path.Combine(directory, "named.txt", "below"));
         }
     }
 }
