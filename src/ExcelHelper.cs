@@ -270,7 +270,7 @@ namespace GARNETO.Common
                     IRow row1 = sheet.CreateRow(count);
                     // The height is in twips (1/20 pt), so 1000 is 50 pt. This leaves room for a
                     // title wrapped over several lines with "<br/>".
-                    row1.Height = (short)1000;
+                    row1.Height = 1000;
                     ICell cell = row1.CreateCell(0);
                     cell.SetCellValue(Title.Replace("<br/>", "\n"));
 
@@ -536,7 +536,7 @@ namespace GARNETO.Common
                 if (Title != "")
                 {
                     IRow row1 = sheet.CreateRow(count);
-                    row1.Height = (short)1000;
+                    row1.Height = 1000;
                     ICell cell = row1.CreateCell(0);
                     cell.SetCellValue(Title.Replace("<br/>", "\n"));
 
@@ -803,7 +803,7 @@ namespace GARNETO.Common
                 if (Title != "")
                 {
                     IRow row1 = sheet.CreateRow(count);
-                    row1.Height = (short)1000;
+                    row1.Height = 1000;
                     ICell cell = row1.CreateCell(0);
                     cell.SetCellValue(Title.Replace("<br/>", "\n"));
 
@@ -1065,7 +1065,7 @@ namespace GARNETO.Common
                 if (Title != "")
                 {
                     IRow row1 = sheet.CreateRow(count);
-                    row1.Height = (short)1000;
+                    row1.Height = 1000;
                     ICell cell = row1.CreateCell(0);
                     cell.SetCellValue(Title.Replace("<br/>", "\n").Replace("<BR/>", "\n").Replace("<br>", "\n"));
 
@@ -1327,7 +1327,7 @@ namespace GARNETO.Common
                 if (Title != "")
                 {
                     IRow row1 = sheet.CreateRow(count);
-                    row1.Height = (short)1000;
+                    row1.Height = 1000;
                     ICell cell = row1.CreateCell(0);
                     cell.SetCellValue(Title.Replace("<br/>", "\n").Replace("<BR/>", "\n").Replace("<br>", "\n"));
 

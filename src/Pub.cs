@@ -47,7 +47,7 @@ namespace GARNETO.Common
         }
         private static double Rad(double d)
         {
-            return (double)d * Math.PI / 180d;
+            return d * Math.PI / 180d;
         }
 
 
