@@ -1840,7 +1840,6 @@ namespace GARNETO.Common
             // Row 0 is included as data. The header row is not skipped here.
             while (rows.MoveNext())
             {
-                Type type = rows.Current.GetType();
                 IRow row = (IRow)rows.Current;
                 DataRow dr = dt.NewRow();
                 for (int i = 0; i < row.LastCellNum; i++)

@@ -30,8 +30,6 @@ namespace GARNETO.Common
             IDictionary<string, string> headParam = null,
             string contentType = "application/x-www-form-urlencoded")
         {
-            string responseContent = "";
-
             var httpWebRequest = WebRequest.Create(url) as HttpWebRequest;
             if (headParam != null && headParam.Count > 0)
             {
@@ -105,13 +103,10 @@ namespace GARNETO.Common
             var response = httpWebRequest.GetResponse() as HttpWebResponse;
             if (response == null)
             {
-                responseContent = "error";
-                return responseContent;
+                return "error";
             }
 
-            responseContent = GetResponseString(response);
-
-            return responseContent;
+            return GetResponseString(response);
         }
         public static string GetResponseString(HttpWebResponse webresponse)
         {

@@ -30,7 +30,6 @@ namespace GARNETO.Common
         /// <returns></returns>
         public static byte[] ImageToBytes(Image image)
         {
-            ImageFormat format = image.RawFormat;
             using (MemoryStream ms = new MemoryStream())
             {
 

@@ -92,8 +92,7 @@ namespace GARNETO.Common
             }
             else
             {
-                var base64br = Convert.ToBase64String(resultArray);
-                return base64br;
+                return Convert.ToBase64String(resultArray);
             }
         }
         /// <summary>      

@@ -430,8 +430,7 @@ namespace GARNETO.Common.Common
             hashtable.Add("ShopCode", ShopCode);
             hashtable.Add("MachineCode", MachineCode);
             hashtable.Add("BusinessType", BusinessType);
-            string jsonReturn1 = SoapWSHelper.QuerySoapWebServiceString(SynchroUrl, "SetNewDataVersion", hashtable);
-            JObject jsonReturn = JObject.Parse(jsonReturn1);
+            JObject jsonReturn = JObject.Parse(SoapWSHelper.QuerySoapWebServiceString(SynchroUrl, "SetNewDataVersion", hashtable));
 
             if (jsonReturn["error"].ToString() == "1")
                 return true;
@@ -465,8 +464,7 @@ namespace GARNETO.Common.Common
             Hashtable hashtable = new Hashtable();
             hashtable.Add("JsonString", JsonString);
             hashtable.Add("PostDataType", PostDataType);
-            string jsonReturn1 = SoapWSHelper.QuerySoapWebServiceString(SynchroUrl, "PostNewDataVersion", hashtable);
-            JObject jsonReturn = JObject.Parse(jsonReturn1);
+            JObject jsonReturn = JObject.Parse(SoapWSHelper.QuerySoapWebServiceString(SynchroUrl, "PostNewDataVersion", hashtable));
             if (jsonReturn["error"].ToString() == "1")
                 return true;
             else
