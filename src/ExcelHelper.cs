@@ -276,7 +276,7 @@ namespace GARNETO.Common
 
                     ICellStyle style = workbook.CreateCellStyle();
                     IFont font = workbook.CreateFont();
-                    font.Boldweight = 700;
+                    font.Boldweight = (short)FontBoldWeight.Bold;
                     // FontHeight is in twips, so 18 * 18 = 324 gives a font of about 16.2 pt.
                     font.FontHeight = 18 * 18;
                     style.SetFont(font);
@@ -542,7 +542,7 @@ namespace GARNETO.Common
 
                     ICellStyle style = workbook.CreateCellStyle();
                     IFont font = workbook.CreateFont();
-                    font.Boldweight = 700;
+                    font.Boldweight = (short)FontBoldWeight.Bold;
                     font.FontHeight = 18 * 18;
                     style.SetFont(font);
 
@@ -809,7 +809,7 @@ namespace GARNETO.Common
 
                     ICellStyle style = workbook.CreateCellStyle();
                     IFont font = workbook.CreateFont();
-                    font.Boldweight = 700;
+                    font.Boldweight = (short)FontBoldWeight.Bold;
                     font.FontHeight = 18 * 18;
                     style.SetFont(font);
 
@@ -1071,7 +1071,7 @@ namespace GARNETO.Common
 
                     ICellStyle style = workbook.CreateCellStyle();
                     IFont font = workbook.CreateFont();
-                    font.Boldweight = 700;
+                    font.Boldweight = (short)FontBoldWeight.Bold;
                     font.FontHeight = 18 * 18;
                     style.SetFont(font);
 
@@ -1333,7 +1333,7 @@ namespace GARNETO.Common
 
                     ICellStyle style = workbook.CreateCellStyle();
                     IFont font = workbook.CreateFont();
-                    font.Boldweight = 700;
+                    font.Boldweight = (short)FontBoldWeight.Bold;
                     font.FontHeight = 18 * 18;
                     style.SetFont(font);
 
