@@ -27,7 +27,7 @@ namespace GARNETO.Common
 {
     /// <summary>
     /// 类名：ExcelHelper
-    /// 描述：基于NPOI的ExceHelper.cs文件，用于实现对Excel文件的基本读写操作
+    /// 描述：基于NPOI的ExcelHelper.cs文件，用于实现对Excel文件的基本读写操作
     /// </summary>
 
 
@@ -1384,10 +1384,10 @@ namespace GARNETO.Common
                     count++;
                 }
 
-                // flag separates the first header row, which is built from firstCloums plus its
-                // cells, from the later rows, which only append text to the name entries already
-                // created.
-                bool flag = false;
+                // firstRowWritten separates the first header row, which is built from firstCloums
+                // plus its cells, from the later rows, which only append text to the name entries
+                // already created.
+                bool firstRowWritten = false;
                 List<string> name = new List<string>();
                 if (!string.IsNullOrEmpty(TitleText))
                 {
@@ -1402,7 +1402,7 @@ namespace GARNETO.Common
                             int beginJ = 0;
                             int listIndex = 0;
                             IRow _row = sheet.CreateRow(count);
-                            if (!flag)
+                            if (!firstRowWritten)
                             {
                                 // The text before the first "<" in the first row becomes the
                                 // leading group, merged across firstCloums columns. For
@@ -1421,7 +1421,7 @@ namespace GARNETO.Common
                                 }
 
 
-                                flag = true;
+                                firstRowWritten = true;
                                 string[] tds = tr.Split("</td>");
                                 foreach (string td in tds)
                                 {
@@ -1683,14 +1683,14 @@ namespace GARNETO.Common
                     // Each match takes the colspan value (val1) and the cell text (val2). The text
                     // must contain no "<". The regex requires single quotes around the colspan
                     // value.
-                    MatchCollection matche = Regex.Matches(content[i], "<td colspan='(?<val1>[^<]*?)'([\\s\\S]*?)>(?<val2>[^<]*?)</td>", RegexOptions.IgnoreCase);
-                    if (matche.Count > 0)
+                    MatchCollection matches = Regex.Matches(content[i], "<td colspan='(?<val1>[^<]*?)'([\\s\\S]*?)>(?<val2>[^<]*?)</td>", RegexOptions.IgnoreCase);
+                    if (matches.Count > 0)
                     {
-                        for (int j = 0; j < matche.Count; j++)
+                        for (int j = 0; j < matches.Count; j++)
                         {
                             // Convert.ToInt32 throws if val1 is not an integer. Two cells with the
                             // same text make Add throw.
-                            _title.Add(matche[j].Groups["val2"].Value, Convert.ToInt32(matche[j].Groups["val1"].Value));
+                            _title.Add(matches[j].Groups["val2"].Value, Convert.ToInt32(matches[j].Groups["val1"].Value));
                         }
                     }
                 }

@@ -591,8 +591,8 @@ namespace GARNETO.Common.Common
         {
             using (WebClient wc = new WebClient())
             {
-                byte[] bTt = wc.UploadValues(URL, NVS);
-                return Encoding.UTF8.GetString(bTt);
+                byte[] responseBytes = wc.UploadValues(URL, NVS);
+                return Encoding.UTF8.GetString(responseBytes);
             }
         }
 
