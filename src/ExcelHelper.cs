@@ -75,8 +75,8 @@ namespace GARNETO.Common
 
             #endregion
 
-            // This reads the fileName field, not the FileName parameter. The field is only set to
-            // null in the shown code, so every export builds an in-memory .xls (HSSF) workbook.
+            // This reads the fileName field, not the FileName parameter. The field is never set, so
+            // every export builds an in-memory .xls (HSSF) workbook.
             if (fileName == null)
             {
                 workbook = new HSSFWorkbook();
